@@ -1,84 +1,158 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Компонент на объекте часов.
-/// Два SpriteRenderer для двух цифр + публичное состояние цифр.
+/// Countdown on sprite digits, checked by the final game through TimeLeft and HasDigit.
 /// </summary>
 public class Clock : MonoBehaviour
 {
-    [Header("Два SpriteRenderer-а цифр (десятки, единицы)")]
-    [SerializeField] private SpriteRenderer digit1;
-    [SerializeField] private SpriteRenderer digit2;
+    [SerializeField] private SpriteRenderer digit0; 
+    [SerializeField] private SpriteRenderer digit1; 
+    [SerializeField] private SpriteRenderer digit2; 
+    [SerializeField] private SpriteRenderer digit3; 
 
-    [Tooltip("Спрайты цифр 0..9 по порядку")]
-    [SerializeField] private Sprite[] digitSprites = new Sprite[10];
+    [SerializeField] private Sprite[] spritesNormal;
+    [SerializeField] private Sprite[] spritesHalfSec;
+    [SerializeField] private Sprite[] spritesTenths;
 
-    /// <summary>
-    /// Tens digit at index 0, ones at index 1; updated on every display refresh.
-    /// </summary>
-    public int[] Digits { get; private set; } = new int[2];
+    [Tooltip("true = посекундный режим (первая цифра полная, остальные половина)\n" +
+             "false = десятичный режим (первая цифра полная, остальные десятые)")]
+    [SerializeField] private bool isHalfSecondMode = true;
 
-    private float timeLeft;
-    private bool running;
+    [Tooltip("Таймаут игры в секундах")]
+    [SerializeField] private float timeout = 30f;
 
-    public float TimeLeft => timeLeft;
+    public float TimeLeft { get; private set; }
+    public bool IsRunning { get; private set; }
 
-    /// <summary>
-    /// True when either shown digit equals d, e.g. 7 for a display of 07 or 70.
-    /// </summary>
-    public bool HasDigit(int d)
+    public Action OnTimerFinished;
+
+    private void Awake()
     {
-        return Digits[0] == d || Digits[1] == d;
+        HideDigits();
     }
 
-    public void StartTimer(float seconds)
+    public void StartTimer(float duration)
     {
-        // Negative input starts at zero.
-        timeLeft = Mathf.Max(0f, seconds);
-        running = true;
-        UpdateDisplay();
+        // Stops any earlier countdown so two routines never decrement TimeLeft at the same time.
+        StopAllCoroutines();
+        TimeLeft = duration;
+        IsRunning = true;
+        StartCoroutine(TimerRoutine());
     }
 
     public void StopTimer()
     {
-        // Leaves the current digits on screen.
-        running = false;
+        IsRunning = false;
+        StopAllCoroutines();
     }
 
-    private void Update()
+    private IEnumerator TimerRoutine()
     {
-        // Keeps running at zero; the display stays at 00 until StopTimer.
-        if (!running) return;
+        while (IsRunning && TimeLeft > 0f)
+        {
+            TimeUpdate(TimeLeft);
 
-        // Scaled time, so the countdown pauses with timeScale zero.
-        timeLeft -= Time.deltaTime;
-        if (timeLeft < 0f) timeLeft = 0f;
+            // Ticks every 0.1 s of real time; in half-second mode each tick removes 0.5, so the
+            // countdown runs five times faster than real time.
+            yield return new WaitForSeconds(0.1f);
+            if (isHalfSecondMode)
+                TimeLeft -= 0.5f;
+            else
+                TimeLeft -= 0.1f;
 
-        UpdateDisplay();
+            // Clamped so a step that overshoots ends exactly at 0, which the check below treats as
+            // finished.
+            if (TimeLeft < 0f) TimeLeft = 0f;
+        }
+
+        HideDigits();
+
+        // Only a natural finish raises OnTimerFinished; StopTimer stops the coroutines, so this
+        // code never runs.
+        if (TimeLeft <= 0f)
+        {
+            IsRunning = false;
+            OnTimerFinished?.Invoke();
+        }
     }
 
-    private void UpdateDisplay()
+    private void TimeUpdate(float time)
     {
-        // Округляем вверх — показываем секунду, пока она не кончилась полностью
-        int seconds = Mathf.CeilToInt(timeLeft);
-        // Values above 99 show as 99 until they drop below it; 4.2 seconds shows 05.
-        if (seconds > 99) seconds = 99;
+        HideDigits();
 
-        int d1 = (seconds / 10) % 10;
-        int d2 = seconds % 10;
+        if (time >= 10f)
+        {
+            // Example: time 37.5 gives tens 3 and units 7 on digit2 and digit3.
+            int tens = (int)(time / 10) % 10;
+            int units = (int)time % 10;
 
-        Digits[0] = d1;
-        Digits[1] = d2;
+            SetDigit(digit2, tens, false);
+            SetDigit(digit3, units, false);
+        }
+        else
+        {
+            int sec = (int)time;
 
-        SetSprite(digit1, d1);
-        SetSprite(digit2, d2);
+            int secUnits = sec % 10;
+            SetDigit(digit3, secUnits, false);
+            
+            if (isHalfSecondMode)
+            {
+                if (time >= 0.5f)
+                {
+                    // Below 10 s, digit2 shows a fraction marker instead of tens, using the tenths
+                    // sprites.
+                    SetDigit(digit2, 0, true);
+                }
+                else
+                {
+                    SetDigit(digit2, 5, false);
+                }
+            }
+            else
+            {
+                // Example: time 3.7 gives 37, and 37 % 10 gives 7 tenths.
+                int fractional = (int)((time * 10)) % 10;
+                SetDigit(digit2, fractional, true);
+            }
+        }
     }
 
-    private void SetSprite(SpriteRenderer sr, int digit)
+    private void SetDigit(SpriteRenderer renderer_, int value, bool isDecimal)
     {
-        if (sr == null) return;
-        // A missing sprite leaves the previous digit shown.
-        if (digit < 0 || digit >= digitSprites.Length) return;
-        sr.sprite = digitSprites[digit];
+        if (renderer_ == null) return;
+
+        Sprite[] sprites;
+        if (isDecimal)
+            sprites = spritesTenths;
+        else if (isHalfSecondMode)
+            sprites = spritesHalfSec;
+        else
+            sprites = spritesNormal;
+
+        // value must be between 0 and 9 and each sprite array needs at least 10 entries, or this
+        // throws.
+        renderer_.sprite = sprites[value];
+        renderer_.enabled = true;
+    }
+
+    private void HideDigits()
+    {
+        if (digit0) digit0.enabled = false;
+        if (digit1) digit1.enabled = false;
+        if (digit2) digit2.enabled = false;
+        if (digit3) digit3.enabled = false;
+    }
+
+    public bool HasDigit(int digit)
+    {
+        // Three matches: whole tenths (for example 0.7 gives 7), whole seconds, and the rounded
+        // fractional digit.
+        if (Mathf.RoundToInt(TimeLeft * 10) == digit) return true;
+        if ((int)TimeLeft == digit) return true;
+        int frac = Mathf.RoundToInt((TimeLeft - (int)TimeLeft) * 10);
+        return frac == digit;
     }
 }
