@@ -37,6 +37,12 @@ namespace UnityEngine
             return Objects.LastOrDefault(o => o.name == name);
         }
 
+        /// <summary>The scripts on an object, for the Player's listener calls.</summary>
+        public static IEnumerable<MonoBehaviour> ScriptsOf(GameObject go)
+        {
+            return go.components.OfType<MonoBehaviour>().ToList();
+        }
+
         /// <summary>Destroys everything and forgets all state, as a fresh start of the program.</summary>
         public static void Reset()
         {

@@ -26,6 +26,29 @@ public abstract class Session : IDisposable
 
     protected string Output => output.ToString();
 
+    /// <summary>Types the commands into the Player, one a line; false once the Player has ended.</summary>
+    protected bool Run(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            if (!Player.Runner.Execute(command))
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    protected static GameObject Named(string name)
+    {
+        return Engine.Find(name);
+    }
+
+    protected static T Get<T>(string name) where T : class
+    {
+        return Engine.Find(name).GetComponent<T>();
+    }
+
     public void Dispose()
     {
         Console.SetOut(console);
