@@ -34,27 +34,41 @@ namespace Player
             {
                 return true;
             }
+            // An object's name may hold spaces ("Main Camera"): the longest run of words that names one wins.
+            string name = words.Length > 1 ? words[1] : null;
+            int next = Math.Min(2, words.Length);
+            for (int end = words.Length; end > 2; end--)
+            {
+                string joined = string.Join(" ", words, 1, end - 1);
+                if (Engine.Find(joined) != null)
+                {
+                    name = joined;
+                    next = end;
+                    break;
+                }
+            }
+            string[] args = words.Skip(next).ToArray();
             switch (words[0])
             {
-                case "click" when words.Length == 2:
-                    Click(words[1]);
+                case "click" when name != null && args.Length == 0:
+                    Click(name);
                     break;
-                case "drag" when words.Length == 4:
-                    Drag(words[1], Number(words[2]), Number(words[3]));
+                case "drag" when args.Length == 2:
+                    Drag(name, Number(args[0]), Number(args[1]));
                     break;
-                case "key" when words.Length == 2:
-                    PressKey(words[1]);
+                case "key" when name != null && args.Length == 0:
+                    PressKey(name);
                     break;
-                case "wait" when words.Length == 2:
-                    Frames((int)Math.Round(Number(words[1]) * 60));
+                case "wait" when name != null && args.Length == 0:
+                    Frames((int)Math.Round(Number(name) * 60));
                     break;
-                case "set" when words.Length == 3:
-                    SetValue(words[1], words[2]);
+                case "set" when args.Length == 1:
+                    SetValue(name, args[0]);
                     break;
-                case "call" when words.Length == 3 || words.Length == 4:
-                    CallMethod(words[1], words[2], words.Length == 4 ? words[3] : null);
+                case "call" when args.Length == 1 || args.Length == 2:
+                    CallMethod(name, args[0], args.Length == 2 ? args[1] : null);
                     break;
-                case "look" when words.Length == 1:
+                case "look" when name == null:
                     Look();
                     break;
                 case "quit":

@@ -2,6 +2,7 @@
 // components, serialized field values set by name as the inspector does). Sprites and clips are blank
 // placeholders with names; clips have a length.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -47,7 +48,142 @@ namespace Player
 
         private static void BuildGame()
         {
-            MainCamera(0f, 0f);
+            Camera cam = MainCamera(0f, 2f);
+            cam.orthographicSize = 6f;
+            CameraControler controler = Add<CameraControler>(cam.gameObject);
+            CameraSetter cameraSetter = Add<CameraSetter>(cam.gameObject, ("targetCamera", cam), ("cameraController", controler));
+
+            GameObject fader = Obj("Fader2", 0f, 0f);
+            Add<SceneFader2>(fader, ("fadeImage", BlackImage(fader)));
+
+            GameObject sequence = Obj("Sequence", 0f, 0f);
+            AudioSource voice = Add<AudioSource>(sequence);
+            MainGameManager main = Add<MainGameManager>(sequence);
+            main.enabled = false;
+            GameObject intro = Obj("Intro", 0f, 2f);
+            Add<HideCanvasOnClick>(intro, ("canvasToHide", Add<Canvas>(intro)), ("scriptToEnable", main));
+
+            GameObject blue = ColoredProp("Blue", -2.4f);
+            GameObject red = ColoredProp("Red", -0.8f);
+            GameObject green = ColoredProp("Green", 0.8f);
+            GameObject orange = ColoredProp("Orange", 2.4f);
+            MemoryButton[] buttons =
+            {
+                blue.GetComponent<MemoryButton>(), red.GetComponent<MemoryButton>(),
+                green.GetComponent<MemoryButton>(), orange.GetComponent<MemoryButton>()
+            };
+            GameManager memory = Add<GameManager>(sequence, ("buttons", buttons), ("wrongSound", Clip("wrong", 0.5f)));
+
+            AudioClip[] questions = new AudioClip[QuizQuestions];
+            List<int> answers = new List<int>();
+            for (int i = 0; i < QuizQuestions; i++)
+            {
+                questions[i] = Clip("question_" + (i + 1), 1.5f);
+                answers.Add(QuizAnswer(i));
+            }
+            QuestManager quiz = Add<QuestManager>(sequence, ("sounds_spisock", questions), ("tru", answers),
+                ("sounds_true", Clip("right", 0.5f)), ("sounds_false", Clip("wrong", 0.5f)), ("buttons", buttons));
+
+            GameObject clock = Obj("Clock", 6f, 3.5f);
+            Clock clockScript = Add<Clock>(clock, ("spritesNormal", Digits("digit_")), ("spritesHalfSec", Digits("digit_half_")),
+                ("spritesTenths", Digits("digit_tenth_")));
+            for (int i = 0; i < 4; i++)
+            {
+                Set(clockScript, "digit" + i, Renderer(Obj("ClockDigit" + i, 5.4f + 0.4f * i, 3.5f), null));
+            }
+
+            GameObject finalText = Obj("FinalText", 0f, -1.6f);
+            SpriteRenderer textRenderer = Renderer(finalText, null);
+            textRenderer.enabled = false;
+            GameObject final = Prop("FinalButton", 0f, -1f, "final_blue");
+            Add<FinalButton>(final, ("blueSprite", Art("final_blue")), ("orangeSprite", Art("final_orange")),
+                ("redSprite", Art("final_red")), ("greenSprite", Art("final_green")), ("waitSprite", Art("text_wait")),
+                ("dontPressSprite", Art("text_dont_press")), ("blankTextSprite", Art("text_blank")),
+                ("sr", final.GetComponent<SpriteRenderer>()), ("textRenderer", textRenderer), ("col", final.GetComponent<Collider2D>()),
+                ("pressSound", Clip("final_press", 0.3f)), ("pressSprite_r", Art("final_red_pressed")),
+                ("pressSprite_b", Art("final_blue_pressed")), ("pressSprite_g", Art("final_green_pressed")),
+                ("pressSprite_o", Art("final_orange_pressed")));
+            FinalGameManager finalGame = Add<FinalGameManager>(sequence, ("clock", clockScript), ("button", final.GetComponent<FinalButton>()));
+
+            GameObject sheet = Obj("RulesSheet", 0f, 0.5f);
+            Renderer(sheet, "rules_sheet").enabled = false;
+            GameObject rules = Prop("Rules", 1.5f, 1.2f, "rules");
+            Add<RulesNewMonoBehaviourScript>(rules, ("Rulse", sheet));
+
+            GameObject pc = Prop("PC", 0f, -0.5f, "pc");
+            Add<ClickToLoadScene>(pc, ("sr", pc.GetComponent<SpriteRenderer>()), ("normalSprite", Art("pc")),
+                ("hoverSprite", Art("pc_hover")), ("pressSound", Clip("click", 0.2f)), ("cutscene", GoodEnding));
+
+            GameObject lamp = Obj("Lamp", 0f, 4f);
+            SpriteToggle lampToggle = Add<SpriteToggle>(lamp, ("sr", Renderer(lamp, "lamp_light")));
+
+            GameObject panel = Obj("PausePanel", 0f, 0f);
+            Add<Canvas>(panel);
+            GameObject pause = Obj("Pause", 8.2f, 4.5f);
+            Box(pause, 1f, 1f);
+            Add<escButton>(pause, ("sr", Renderer(pause, null)), ("normalSprite", Art("pause")), ("hoverSprite", Art("pause_hover")),
+                ("pressSound", Clip("click", 0.2f)), ("settingsObject", panel));
+
+            List<MainGameManager.Stage> stages = new List<MainGameManager.Stage>
+            {
+                new MainGameManager.Stage { type = MainGameManager.StageType.Phrase, phrase = Clip("phrase_intro", 2f) },
+                new MainGameManager.Stage
+                {
+                    type = MainGameManager.StageType.SetCamera, cameraPosition = new Vector2(0f, 0f), cameraSize = 5f, cameraMoveDuration = 1.5f
+                },
+                new MainGameManager.Stage { type = MainGameManager.StageType.ShowSprite, spriteToggle = lampToggle },
+                new MainGameManager.Stage { type = MainGameManager.StageType.spawnerRules },
+                new MainGameManager.Stage { type = MainGameManager.StageType.Phrase, phrase = Clip("phrase_rules", 3f) },
+                new MainGameManager.Stage { type = MainGameManager.StageType.DespawnRules },
+                new MainGameManager.Stage { type = MainGameManager.StageType.SpawnBlue },
+                new MainGameManager.Stage { type = MainGameManager.StageType.SpawnRed },
+                new MainGameManager.Stage { type = MainGameManager.StageType.SpawnGreen },
+                new MainGameManager.Stage { type = MainGameManager.StageType.SpawnOrange },
+                new MainGameManager.Stage { type = MainGameManager.StageType.MemoryGame },
+                new MainGameManager.Stage { type = MainGameManager.StageType.QuestGame },
+                new MainGameManager.Stage { type = MainGameManager.StageType.DespawnBlue },
+                new MainGameManager.Stage { type = MainGameManager.StageType.DespawnRed },
+                new MainGameManager.Stage { type = MainGameManager.StageType.DespawnGreen },
+                new MainGameManager.Stage { type = MainGameManager.StageType.DespawnOrange },
+                new MainGameManager.Stage { type = MainGameManager.StageType.SpawnFinal },
+                new MainGameManager.Stage { type = MainGameManager.StageType.FinalGame },
+                new MainGameManager.Stage { type = MainGameManager.StageType.DespawnFinal },
+                new MainGameManager.Stage
+                {
+                    type = MainGameManager.StageType.FadeToScene2, delayBefore = 0.5f, fadeInSeconds = 0.5f, holdBlackSeconds = 1f, fadeOutSeconds = 0.5f
+                },
+                new MainGameManager.Stage { type = MainGameManager.StageType.HideSprite, spriteToggle = lampToggle },
+                new MainGameManager.Stage { type = MainGameManager.StageType.SpawnPC }
+            };
+            Set(main, "gameManager", memory);
+            Set(main, "questManager", quiz);
+            Set(main, "finalGameManager", finalGame);
+            Set(main, "spawnerBlue", blue.GetComponent<ButtonSpawner>());
+            Set(main, "spawnerRed", red.GetComponent<ButtonSpawner>());
+            Set(main, "spawnerGreen", green.GetComponent<ButtonSpawner>());
+            Set(main, "spawnerOrange", orange.GetComponent<ButtonSpawner>());
+            Set(main, "spawnerFinal", final.GetComponent<ButtonSpawner>());
+            Set(main, "spawnerPC", pc.GetComponent<ButtonSpawner>());
+            Set(main, "spawnerRules", rules.GetComponent<ButtonSpawner>());
+            Set(main, "despawnerBlue", Add<ButtonDespawner>(blue, ("button", blue), ("dragScript", blue.GetComponent<DragAndDropPhysics>())));
+            Set(main, "despawnerRed", Add<ButtonDespawner>(red, ("button", red), ("dragScript", red.GetComponent<DragAndDropPhysics>())));
+            Set(main, "despawnerGreen", Add<ButtonDespawner>(green, ("button", green), ("dragScript", green.GetComponent<DragAndDropPhysics>())));
+            Set(main, "despawnerOrange", Add<ButtonDespawner>(orange, ("button", orange), ("dragScript", orange.GetComponent<DragAndDropPhysics>())));
+            Set(main, "depawnerFinal", Add<ButtonDespawner>(final, ("button", final), ("dragScript", final.GetComponent<DragAndDropPhysics>())));
+            Set(main, "despawnerRules", Add<ButtonDespawner>(rules, ("button", rules), ("dragScript", rules.GetComponent<DragAndDropPhysics>())));
+            Set(main, "voiceSource", voice);
+            Set(main, "cameraSetter", cameraSetter);
+            Set(main, "stages", stages);
+            Set(main, "badEndingSound", Clip("bad_ending", 2f));
+            Set(main, "badEndingScene", BadEnding);
+        }
+
+        /// <summary>The quiz's question clips, and the right button (0 Blue, 1 Red, 2 Green, 3 Orange) for each.</summary>
+        public const int QuizQuestions = 10;
+
+        public static int QuizAnswer(int question)
+        {
+            return question % 4;
         }
 
         private static void BuildEnding(string art)
@@ -116,6 +252,41 @@ namespace Player
         private static AudioClip Clip(string name, float length)
         {
             return new AudioClip(name, length);
+        }
+
+        /// <summary>
+        /// A prop of the table: its sprite, a collider sized for DragAndDropPhysics' small scale, drag, and a
+        /// ButtonSpawner that drops it onto its own table point. The scripts after the spawner wake when it lands.
+        /// </summary>
+        private static GameObject Prop(string name, float x, float y, string sprite)
+        {
+            GameObject go = Obj(name, x, y);
+            go.transform.localScale = new Vector3(0.06f, 0.06f, 1f);
+            Renderer(go, sprite);
+            Box(go, 14f, 14f);
+            DragAndDropPhysics drag = Add<DragAndDropPhysics>(go);
+            Add<ButtonSpawner>(go, ("button", go), ("dragScript", drag), ("targetPosition", new Vector2(x, y)));
+            return go;
+        }
+
+        /// <summary>A colored prop shared by the memory game and the quiz, with its own sound.</summary>
+        private static GameObject ColoredProp(string name, float x)
+        {
+            string art = name.ToLowerInvariant();
+            GameObject go = Prop(name, x, 0.3f, art);
+            Add<MemoryButton>(go, ("sr", go.GetComponent<SpriteRenderer>()), ("normalSprite", Art(art)),
+                ("pressedSprite", Art(art + "_pressed")), ("highlightSprite", Art(art + "_lit")), ("sound", Clip("note_" + art, 0.4f)));
+            return go;
+        }
+
+        private static Sprite[] Digits(string prefix)
+        {
+            Sprite[] digits = new Sprite[10];
+            for (int i = 0; i < 10; i++)
+            {
+                digits[i] = Art(prefix + i);
+            }
+            return digits;
         }
 
         private static Camera MainCamera(float x, float y)
