@@ -53,6 +53,8 @@ public class FinalGameManager : MonoBehaviour
         // The callback is set after the button becomes interactable, but both happen in the same
         // frame, so no click can arrive in between.
         button.SetCallback(OnButtonPressed);
+        // Время вышло — заканчиваем так же, как при нажатии: при 0 с ни одно правило не выполняется
+        clock.OnTimerFinished = OnButtonPressed;
     }
 
     private void ConfigureButton(ButtonColor color)

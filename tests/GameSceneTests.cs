@@ -167,6 +167,17 @@ public class GameSceneTests : Session
         PressFinal(false);
         Assert.Contains("Успех: False", Output);
         Assert.Contains("[MainGameManager] Ошибок 1 <= 2", Output);
+        Run("wait 15");
+        Assert.Single(Regex.Matches(Output.Substring(start), @"\[FinalGame\]"));
+    }
+
+    [Fact]
+    public void FinalGameLeftAloneEndsAsAFailureWhenTheClockRunsOut()
+    {
+        PlayToFinalGame(2);
+        WaitFor(() => SceneManager.GetActiveScene().name == Scenes.BadEnding, 30f);
+        Assert.Single(Regex.Matches(Output, @"\[FinalGame\] Правило: \w+, Успех: False, timeLeft: 0\.00"));
+        Assert.Contains("[MainGameManager] Ошибок 3 > 2 → плохая концовка", Output);
     }
 
     [Fact]
