@@ -149,7 +149,7 @@ namespace Player
 
         private static void PressKey(string name)
         {
-            if (!Enum.TryParse(name, out Key key) || key == Key.None)
+            if (!Enum.TryParse(name, out Key key) || !Enum.IsDefined(key))
             {
                 Console.WriteLine("unknown key " + name);
                 return;

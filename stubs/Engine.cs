@@ -24,10 +24,10 @@ namespace UnityEngine
 
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        public static int Frame { get; private set; }
+        internal static int Frame { get; private set; }
 
         /// <summary>Game time in seconds, counted in whole frames.</summary>
-        public static double Now => Frame / 60.0;
+        internal static double Now => Frame / 60.0;
 
         /// <summary>The live objects, active or not, in the order they were made.</summary>
         public static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed).ToList();

@@ -6,9 +6,6 @@ namespace UnityEngine.InputSystem
 {
     public enum Key
     {
-        None,
-        Space,
-        Enter,
         Escape,
         R
     }
@@ -18,7 +15,6 @@ namespace UnityEngine.InputSystem
         private bool held;
         private bool wanted;
 
-        public bool isPressed => held;
         public bool wasPressedThisFrame { get; private set; }
         public bool wasReleasedThisFrame { get; private set; }
 

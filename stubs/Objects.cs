@@ -76,8 +76,7 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public bool activeSelf => active;
-        public bool activeInHierarchy => active && !destroyed;
-        public GameObject gameObject => this;
+        internal bool activeInHierarchy => active && !destroyed;
 
         public void SetActive(bool value)
         {
