@@ -53,13 +53,13 @@ namespace Player
                 case "click" when name != null && args.Length == 0:
                     Click(name);
                     break;
-                case "drag" when args.Length == 2:
+                case "drag" when args.Length == 2 && !float.IsNaN(Number(args[0]) + Number(args[1])):
                     Drag(name, Number(args[0]), Number(args[1]));
                     break;
                 case "key" when name != null && args.Length == 0:
                     PressKey(name);
                     break;
-                case "wait" when name != null && args.Length == 0:
+                case "wait" when name != null && args.Length == 0 && !float.IsNaN(Number(name)):
                     Frames((int)Math.Round(Number(name) * 60));
                     break;
                 case "set" when args.Length == 1:
@@ -169,7 +169,7 @@ namespace Player
             }
             Slider slider = go.GetComponent<Slider>();
             TMP_Dropdown dropdown = go.GetComponent<TMP_Dropdown>();
-            if (slider != null)
+            if (slider != null && !float.IsNaN(Number(value)))
             {
                 slider.value = Number(value);
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} slider {1:F2}", name, slider.value));
@@ -202,9 +202,16 @@ namespace Player
                     .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == count);
                 if (info != null)
                 {
-                    object[] args = count == 0 ? null
-                        : new[] { Convert.ChangeType(arg, info.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-                    info.Invoke(script, args);
+                    try
+                    {
+                        object[] args = count == 0 ? null
+                            : new[] { Convert.ChangeType(arg, info.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+                        info.Invoke(script, args);
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("Error: " + name + "." + method + ": " + (e.InnerException ?? e).Message);
+                    }
                     Frames(1);
                     return;
                 }
