@@ -42,8 +42,6 @@ public class GameSceneTests : Session
         Assert.Equal(new Vector3(0f, 0f, -10f), cam.transform.position);
         Assert.Equal(5f, cam.orthographicSize);
         Assert.False(Get<CameraControler>("Main Camera").enabled);
-        Run("call Main Camera EnableController");
-        Assert.True(Get<CameraControler>("Main Camera").enabled);
 
         Reach("Rules", "Объект на столе.");
         Assert.True(Get<SpriteRenderer>("Lamp").enabled);
@@ -60,6 +58,19 @@ public class GameSceneTests : Session
         Run("call Orange DespawnButton", "wait 2.5");
         Assert.False(Named("Orange").activeSelf);
         Assert.Equal(11.3f, Named("Orange").transform.position.y, 3);
+    }
+
+    [Fact]
+    public void CameraSetterAppliesItsDefaultsAtOnceAndHandsTheCameraBack()
+    {
+        Run("call Main Camera ApplyCamera");
+        Camera cam = Get<Camera>("Main Camera");
+        Assert.Equal(new Vector3(0f, 0f, -10f), cam.transform.position);
+        Assert.Equal(5f, cam.orthographicSize);
+        Assert.False(Get<CameraControler>("Main Camera").enabled);
+
+        Run("call Main Camera EnableController");
+        Assert.True(Get<CameraControler>("Main Camera").enabled);
     }
 
     [Fact]
