@@ -83,12 +83,12 @@ namespace UnityEngine
             if (Mouse.current.leftButton.wasPressedThisFrame && Camera.main != null)
             {
                 Vector2 point = Camera.main.ScreenToWorldPoint(Mouse.current.position.value);
-                foreach (GameObject go in Objects.Where(o => o.activeSelf).ToList())
+                foreach (GameObject go in Objects.Where(o => o.activeSelf))
                 {
                     Collider2D col = go.GetComponent<Collider2D>();
                     if (col != null && col.OverlapPoint(point))
                     {
-                        foreach (MonoBehaviour s in go.components.OfType<MonoBehaviour>().ToList())
+                        foreach (MonoBehaviour s in ScriptsOf(go))
                         {
                             Call(s, "OnMouseDown");
                         }
