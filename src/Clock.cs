@@ -54,9 +54,9 @@ public class Clock : MonoBehaviour
         {
             TimeUpdate(TimeLeft);
 
-            // Ticks every 0.1 s of real time; in half-second mode each tick removes 0.5, so the
-            // countdown runs five times faster than real time.
-            yield return new WaitForSeconds(0.1f);
+            // Ticks every 0.5 s of real time in half-second mode and every 0.1 s otherwise, so each
+            // tick removes as much as has passed.
+            yield return new WaitForSeconds(isHalfSecondMode ? 0.5f : 0.1f);
             if (isHalfSecondMode)
                 TimeLeft -= 0.5f;
             else
@@ -100,10 +100,10 @@ public class Clock : MonoBehaviour
             
             if (isHalfSecondMode)
             {
-                if (time >= 0.5f)
+                if (time - sec < 0.5f)
                 {
-                    // Below 10 s, digit2 shows a fraction marker instead of tens, using the tenths
-                    // sprites.
+                    // Below 10 s, digit2 shows the half-second fraction instead of tens: 0 from the
+                    // tenths sprites for a whole second, 5 for a half.
                     SetDigit(digit2, 0, true);
                 }
                 else

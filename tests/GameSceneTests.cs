@@ -186,6 +186,13 @@ public class GameSceneTests : Session
     public void FinalGameLeftAloneEndsAsAFailureWhenTheClockRunsOut()
     {
         PlayToFinalGame(2);
+        Clock clock = Get<Clock>("Clock");
+        WaitFor(() => clock.IsRunning);
+        Run("wait 50");
+        Assert.InRange(clock.TimeLeft, 9.5f, 10.5f);
+        WaitFor(() => clock.TimeLeft == 3.5f);
+        Assert.Equal("digit_half_3", Get<SpriteRenderer>("ClockDigit3").sprite.name);
+        Assert.Equal("digit_half_5", Get<SpriteRenderer>("ClockDigit2").sprite.name);
         WaitFor(() => SceneManager.GetActiveScene().name == Scenes.BadEnding, 30f);
         Assert.Single(Regex.Matches(Output, @"\[FinalGame\] Правило: \w+, Успех: False, timeLeft: 0\.00"));
         Assert.Contains("[MainGameManager] Ошибок 3 > 2 → плохая концовка", Output);
