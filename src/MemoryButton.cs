@@ -77,7 +77,8 @@ public class MemoryButton : MonoBehaviour
     {
         if (Mouse.current == null || mainCamera == null) return;
 
-        if (mode == Mode.None) return;
+        // Без режима клик не обрабатывается, но отпускание возвращает обычный спрайт
+        if (mode == Mode.None && !Mouse.current.leftButton.wasReleasedThisFrame) return;
         // Clicks are ignored while the button is flashing, so the sequence playback does not
         // register input.
         if (isFlashing) return;
