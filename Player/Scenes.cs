@@ -165,12 +165,12 @@ namespace Player
             Set(main, "spawnerFinal", final.GetComponent<ButtonSpawner>());
             Set(main, "spawnerPC", pc.GetComponent<ButtonSpawner>());
             Set(main, "spawnerRules", rules.GetComponent<ButtonSpawner>());
-            Set(main, "despawnerBlue", Add<ButtonDespawner>(blue, ("button", blue), ("dragScript", blue.GetComponent<DragAndDropPhysics>())));
-            Set(main, "despawnerRed", Add<ButtonDespawner>(red, ("button", red), ("dragScript", red.GetComponent<DragAndDropPhysics>())));
-            Set(main, "despawnerGreen", Add<ButtonDespawner>(green, ("button", green), ("dragScript", green.GetComponent<DragAndDropPhysics>())));
-            Set(main, "despawnerOrange", Add<ButtonDespawner>(orange, ("button", orange), ("dragScript", orange.GetComponent<DragAndDropPhysics>())));
-            Set(main, "depawnerFinal", Add<ButtonDespawner>(final, ("button", final), ("dragScript", final.GetComponent<DragAndDropPhysics>())));
-            Set(main, "despawnerRules", Add<ButtonDespawner>(rules, ("button", rules), ("dragScript", rules.GetComponent<DragAndDropPhysics>())));
+            Set(main, "despawnerBlue", Despawner(blue));
+            Set(main, "despawnerRed", Despawner(red));
+            Set(main, "despawnerGreen", Despawner(green));
+            Set(main, "despawnerOrange", Despawner(orange));
+            Set(main, "depawnerFinal", Despawner(final));
+            Set(main, "despawnerRules", Despawner(rules));
             Set(main, "voiceSource", voice);
             Set(main, "cameraSetter", cameraSetter);
             Set(main, "stages", stages);
@@ -267,6 +267,12 @@ namespace Player
             DragAndDropPhysics drag = Add<DragAndDropPhysics>(go);
             Add<ButtonSpawner>(go, ("button", go), ("dragScript", drag), ("targetPosition", new Vector2(x, y)));
             return go;
+        }
+
+        /// <summary>The ButtonDespawner that takes a prop off the table again.</summary>
+        private static ButtonDespawner Despawner(GameObject prop)
+        {
+            return Add<ButtonDespawner>(prop, ("button", prop), ("dragScript", prop.GetComponent<DragAndDropPhysics>()));
         }
 
         /// <summary>A colored prop shared by the memory game and the quiz, with its own sound.</summary>
