@@ -120,9 +120,9 @@ public class Clock : MonoBehaviour
         }
     }
 
-    private void SetDigit(SpriteRenderer renderer_, int value, bool isDecimal)
+    private void SetDigit(SpriteRenderer digitRenderer, int value, bool isDecimal)
     {
-        if (renderer_ == null) return;
+        if (digitRenderer == null) return;
 
         Sprite[] sprites;
         if (isDecimal)
@@ -134,8 +134,8 @@ public class Clock : MonoBehaviour
 
         // value must be between 0 and 9 and each sprite array needs at least 10 entries, or this
         // throws.
-        renderer_.sprite = sprites[value];
-        renderer_.enabled = true;
+        digitRenderer.sprite = sprites[value];
+        digitRenderer.enabled = true;
     }
 
     private void HideDigits()

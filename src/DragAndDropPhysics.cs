@@ -32,11 +32,11 @@ public class DragAndDropPhysics : MonoBehaviour
     {
         // Linear in y: at y = 2 the scale is about 0.025, at y = -2 about 0.108, so lower objects
         // look closer and larger.
-        float sc1 = -0.0208333f * transform.position.y + 0.116667f - 0.05f;
+        float scale = -0.0208333f * transform.position.y + 0.116667f - 0.05f;
         // z equals minus the scale, so larger (lower) objects sit nearer the camera and are drawn
         // in front.
-        float z   = -1 * sc1;
-        transform.localScale = new Vector3(sc1, sc1, 1f);
+        float z   = -1 * scale;
+        transform.localScale = new Vector3(scale, scale, 1f);
         transform.position   = new Vector3(transform.position.x, transform.position.y, z);
 
         Mouse mouse = Mouse.current;

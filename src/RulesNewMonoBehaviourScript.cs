@@ -9,25 +9,25 @@ public class RulesNewMonoBehaviourScript : MonoBehaviour
     [SerializeField]
     private GameObject Rulse;
 
-    private SpriteRenderer _rulseSprite;
+    private SpriteRenderer _rulesSprite;
 
-    private SpriteRenderer _ruSprite;
+    private SpriteRenderer _propSprite;
 
 
 
     // Start is called once before the first execution of Update after the MonoBehaviour is created
     void Start()
     {
-        _rulseSprite = Rulse.GetComponent<SpriteRenderer>();
-        _ruSprite = GetComponent<SpriteRenderer>();
+        _rulesSprite = Rulse.GetComponent<SpriteRenderer>();
+        _propSprite = GetComponent<SpriteRenderer>();
 
 
     }
 
     private void OnMouseDown()
     {
-        _rulseSprite.enabled = true;
-        _ruSprite.enabled = false;
+        _rulesSprite.enabled = true;
+        _propSprite.enabled = false;
     }
 
 
