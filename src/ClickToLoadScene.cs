@@ -76,9 +76,7 @@ public class ClickToLoadScene : MonoBehaviour
             return;
         }
 
-        Vector2 mouseScreenPos = Mouse.current.position.ReadValue();
-
-        Vector3 mousePos = new Vector3(mouseScreenPos.x, mouseScreenPos.y, 0f);
+        Vector3 mousePos = Mouse.current.position.ReadValue();
         // Depth is the camera-to-object distance along z, so the world point lands on the object's
         // plane. E.g. camera at z -10 and object at 0 give depth 10.
         mousePos.z = Mathf.Abs(cam.transform.position.z - transform.position.z);
