@@ -60,7 +60,7 @@ namespace Player
                     PressKey(name);
                     break;
                 case "wait" when name != null && args.Length == 0 && !float.IsNaN(Number(name)):
-                    Frames((int)Math.Round(Number(name) * 60));
+                    Frames((int)Math.Round(Number(name) * Engine.FramesPerSecond));
                     break;
                 case "set" when args.Length == 1:
                     SetValue(name, args[0]);

@@ -13,8 +13,11 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        /// <summary>Fixed frame step: 60 frames a game second.</summary>
-        public const float FrameTime = 1f / 60f;
+        /// <summary>Frames a game second.</summary>
+        public const int FramesPerSecond = 60;
+
+        /// <summary>Fixed frame step.</summary>
+        public const float FrameTime = 1f / FramesPerSecond;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -27,7 +30,7 @@ namespace UnityEngine
         internal static int Frame { get; private set; }
 
         /// <summary>Game time in seconds, counted in whole frames.</summary>
-        internal static double Now => Frame / 60.0;
+        internal static double Now => (double)Frame / FramesPerSecond;
 
         /// <summary>The live objects, active or not, in the order they were made.</summary>
         public static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed).ToList();

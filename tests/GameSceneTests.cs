@@ -293,7 +293,7 @@ public class GameSceneTests : Session
 
     private void WaitFor(Func<bool> done, float seconds = 90f)
     {
-        for (int i = 0; i < seconds * 60 && !done(); i++)
+        for (int i = 0; i < seconds * Engine.FramesPerSecond && !done(); i++)
         {
             Engine.Tick();
         }
