@@ -196,10 +196,8 @@ namespace Player
             GameObject subtitles = Obj("Subtitles", 0f, -4f);
             Canvas canvas = Add<Canvas>(subtitles);
 
-            GameObject back = Obj("BackToMenu", 6.5f, -4f);
-            Box(back, 3f, 1f);
-            ClickToLoadScene toMenu = Add<ClickToLoadScene>(back, ("sr", Renderer(back, null)), ("normalSprite", Art("back")),
-                ("hoverSprite", Art("back_hover")), ("pressSound", Clip("click", 0.2f)), ("cutscene", Menu));
+            ClickToLoadScene toMenu = SpriteButton<ClickToLoadScene>("BackToMenu", 6.5f, -4f, ("cutscene", Menu))
+                .GetComponent<ClickToLoadScene>();
             toMenu.enabled = false;
 
             Add<TimedReveal>(Obj("Reveal", 0f, 0f), ("spriteToEnable", artRenderer), ("canvasToDisable", canvas),
@@ -325,7 +323,7 @@ namespace Player
             return image;
         }
 
-        /// <summary>A sprite button of the menu: its renderer, normal and hover sprites, press sound and collider.</summary>
+        /// <summary>A sprite button: its renderer, normal and hover sprites, press sound and collider.</summary>
         private static GameObject SpriteButton<T>(string name, float x, float y, params (string, object)[] fields) where T : Component, new()
         {
             GameObject go = Obj(name, x, y);
